@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// Each test builds Host's scene afresh and drives it with Host's commands.
+public class Tests
+{
+    readonly StringWriter printed = new StringWriter();
+
+    public Tests()
+    {
+        Console.SetOut(printed);
+        Host.BuildScene();
+    }
+
+    static void Run(params string[] commands)
+    {
+        Array.ForEach(commands, Host.Run);
+    }
+
+    static Transform Of(string name) => Engine.Objects.Find(o => o.name == name).transform;
+
+    static string Subtitle => GameObject.Find("Subtitle").GetComponent<Text>().text;
+
+    static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < 0.05f, $"expected {expected}, got {actual}");
+    }
+
+    [Fact]
+    public void WalkMovesAlongTheFacingStopsAtTheDoorAndTheCameraFollows()
+    {
+        Animator model = Of("Model").GetComponent<Animator>();
+        Run("walk 1 0 0.25");
+        Near(new Vector3(1, 2, -3), Of("Main Camera").position);
+        Run("walk 0 1 1");
+        Near(new Vector3(0.5f, 0, 2), Of("Player").position);
+        Assert.Equal(1, model.GetInteger("State"));
+
+        Run("walk 0 1 5");
+        Assert.InRange(Of("Player").position.z, 4.4f, 4.45f);
+        Assert.Equal(0, model.GetInteger("State"));
+
+        Run("turn E 1", "walk 0 1 1");
+        Near(new Vector3(2.5f, 0, Of("Player").position.z), Of("Player").position);
+        Near(Of("Player").position + new Vector3(-3, 2, 0), Of("Main Camera").position);
+    }
+
+    [Fact]
+    public void ExamineShowsListedOrNamedLinesRepeatsWhenLatchedAndLiftsTheCapsule()
+    {
+        Run("click Sofa");
+        Assert.Equal("Her old sofa, still here.", Subtitle);
+        Run("click Lamp", "click Sofa", "click Lamp");
+        Assert.Equal("That's a nice Lamp", Subtitle);
+
+        Vector3 start = Of("Capsule").position;
+        Run("click Capsule", "click Capsule");
+        Near(start + Vector3.up, Of("Capsule").position);
+
+        Run("click Nothing", "fly");
+        Assert.Contains("There is no active Nothing to click", printed.ToString());
+        Assert.Contains("Unknown command \"fly\"", printed.ToString());
+    }
+}
