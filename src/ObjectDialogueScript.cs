@@ -203,8 +203,13 @@ public class ObjectDialogueScript : MonoBehaviour
                     break;
 
                 case "Rock":
-                    // Unlike the other hiding spots, the rock never reveals the key, even at 3.
+                    // Like the other hiding spots, the rock reveals the key on its spot at 3.
                     number = EntrancePuzzle.instance.GetFindNumber();
+                    if (number == 3)
+                    {
+                        EntrancePuzzle.instance.MainDoorKey.SetActive(true);
+                        EntrancePuzzle.instance.MainDoorKey.transform.position = transform.position + Vector3.up * 0.07f;
+                    }
 
                     switch (number)
                     {

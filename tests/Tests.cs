@@ -66,4 +66,34 @@ public class Tests
         Assert.Contains("There is no active Nothing to click", printed.ToString());
         Assert.Contains("Unknown command \"fly\"", printed.ToString());
     }
+
+    [Fact]
+    public void WalkingIntoTheTransitionLoadsTheNextSceneOnce()
+    {
+        Run("walk 1 0 3");
+        Assert.Single(printed.ToString().Split('\n'), line => line.StartsWith("Loaded scene"));
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.Null(GameObject.Find("Puzzle1Transition"));
+    }
+
+    [Fact]
+    public void TheFourthSpotSearchedRevealsTheKeyThatOpensTheDoor()
+    {
+        Run("click MainDoor");
+        Assert.Equal("I need to find the key to open this stupid door.", Subtitle);
+        Vector3 pot = Of("Pot").position;
+        Run("click ArchLight", "click Pot", "wait 0.5");
+        Near(pot + new Vector3(0.5f, 0, 0), Of("Pot").position);
+        Run("wait 1.5", "click Doormat");
+        Near(pot, Of("Pot").position);
+        Assert.Null(GameObject.Find("MainDoorKey"));
+
+        Run("click Rock");
+        Assert.Equal("Oh right! I remember she always said it was here and I forgot as I always do.", Subtitle);
+        Near(Of("Rock").position + Vector3.up * 0.07f, Of("MainDoorKey").position);
+        Run("click MainDoorKey", "click MainDoor");
+        Assert.True(EntrancePuzzle.instance.HasKey);
+        Assert.Null(GameObject.Find("MainDoorKey"));
+        Assert.True(Of("MainDoor").GetComponent<Animator>().GetBool("openDoor"));
+    }
 }
