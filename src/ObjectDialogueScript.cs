@@ -23,8 +23,8 @@ public class ObjectDialogueScript : MonoBehaviour
 
     /// <summary>
     /// One-shot latch: the first call runs the switch and clears isInteractable. Later calls skip
-    /// the switch and only show the last DefaultText again. Only the TV without the cassette and
-    /// the locked door set the latch back.
+    /// the switch and only show the last DefaultText again. Only the TV without the cassette, the
+    /// cassette before the TV is unlocked and the locked door set the latch back.
     /// </summary>
     public void OnInteract()
     {
@@ -61,7 +61,10 @@ public class ObjectDialogueScript : MonoBehaviour
                         gameObject.SetActive(false);
                     }
                     else
+                    {
                         DefaultText = "I think this is my cassete for super driver.";
+                        isInteractable = true;
+                    }
                     break;
 
 

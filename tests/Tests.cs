@@ -96,4 +96,29 @@ public class Tests
         Assert.Null(GameObject.Find("MainDoorKey"));
         Assert.True(Of("MainDoor").GetComponent<Animator>().GetBool("openDoor"));
     }
+
+    [Fact]
+    public void BothMemoriesUnlockTheTvWhoseCarGameOpensTheBedroom()
+    {
+        Run("walk -1 0 2", "walk 1 0 2", "click Cassete", "click TV");
+        Assert.NotNull(GameObject.Find("BedroomTrigger"));
+        Assert.False(GameManager.instance.HasCassete);
+        Assert.Equal("I see the tv is still here", Subtitle);
+
+        Run("click BabyPhoto", "click Drawing", "wait 3");
+        Assert.False(GameManager.instance.CanUseTV);
+        Run("wait 6");
+        Assert.True(GameManager.instance.CanUseTV);
+        Assert.Contains("Subtitle: I remember now.", printed.ToString());
+
+        Run("click Cassete", "click TV");
+        Assert.Null(GameObject.Find("Cassete"));
+        Assert.NotNull(GameObject.Find("CarScene"));
+        Assert.False(PlayerScript.instance.CanMove);
+        Run("wait 6", "walk -1 0 2");
+        Assert.Null(GameObject.Find("CarScene"));
+        Assert.True(GameManager.instance.HasFinishedCarGame);
+        Assert.Contains("Subtitle: My old bedroom.", printed.ToString());
+        Assert.Null(GameObject.Find("BedroomTrigger"));
+    }
 }
