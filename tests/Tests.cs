@@ -121,4 +121,31 @@ public class Tests
         Assert.Contains("Subtitle: My old bedroom.", printed.ToString());
         Assert.Null(GameObject.Find("BedroomTrigger"));
     }
+
+    [Fact]
+    public void TheJigsawCompletesOnlyInOrderThenTheWindowPlays()
+    {
+        Run("walk 0 -1 2", "walk 0 1 2", "click Jigsaw");
+        Assert.NotNull(GameObject.Find("WindowTrigger"));
+        Assert.NotNull(GameObject.Find("JigsawPanel"));
+        Assert.False(PlayerScript.instance.CanMove);
+        Transform tray = Of("Tray");
+        Assert.Equal(new[] { "P1", "P2", "P3", "P4" }, tray.Cast<Transform>().Select(p => p.GetComponent<Image>().sprite.name).Order());
+
+        Run("drag P1 600 600", "drag P2 100 300", "drag P1 100 300");
+        Assert.Equal(tray, Piece("P1").parent);
+        Assert.Equal(Of("Slot1"), Piece("P2").parent);
+        Run("drag P2 600 600", "drag P1 100 300", "drag P2 200 300", "drag P4 100 200", "drag P3 200 200");
+        Assert.DoesNotContain("Completed Level", printed.ToString());
+        Run("drag P4 600 600", "drag P3 100 200", "drag P4 200 200");
+        Assert.Contains("Completed Level", printed.ToString());
+        Assert.True(GameManager.instance.HasCompletedJigsaw);
+        Assert.Null(GameObject.Find("JigsawPanel"));
+
+        Run("walk 0 -1 2");
+        Assert.Contains("Subtitle: The same view", printed.ToString());
+        Assert.Null(GameObject.Find("WindowTrigger"));
+    }
+
+    static Transform Piece(string sprite) => Engine.Objects.Find(o => o.GetComponent<Image>()?.sprite?.name == sprite).transform;
 }
