@@ -23,8 +23,8 @@ public class ObjectDialogueScript : MonoBehaviour
 
     /// <summary>
     /// One-shot latch: the first call runs the switch and clears isInteractable. Later calls skip
-    /// the switch and only show the last DefaultText again. Only the TV without the cassette, the
-    /// cassette before the TV is unlocked and the locked door set the latch back.
+    /// the switch and only show the last DefaultText again. Only the drawer, the TV without the
+    /// cassette, the cassette before the TV is unlocked and the locked door set the latch back.
     /// </summary>
     public void OnInteract()
     {
@@ -41,13 +41,14 @@ public class ObjectDialogueScript : MonoBehaviour
                     break;
 
                 case "Drawer":
-                    // The direction comes from the current local z, so this assumes the closed
-                    // position is below 0.2 and the open one above it. The open position is 0.3
-                    // past the start.
+                    // Each click opens or closes it. The direction comes from the current local z,
+                    // so this assumes the closed position is below 0.2 and the open one above it.
+                    // The open position is 0.3 past the start.
                     if (transform.localPosition.z < 0.2f)
                         LeanTween.moveLocalZ(gameObject, InitialPosition.z + 0.3f, 0.5f);
                     else
                         LeanTween.moveLocalZ(gameObject, InitialPosition.z, 0.5f);
+                    isInteractable = true;
                     break;
 
 

@@ -148,4 +148,14 @@ public class Tests
     }
 
     static Transform Piece(string sprite) => Engine.Objects.Find(o => o.GetComponent<Image>()?.sprite?.name == sprite).transform;
+
+    [Fact]
+    public void TheDrawerOpensAndClosesInTurn()
+    {
+        Vector3 closed = Of("Drawer").localPosition;
+        Run("click Drawer", "wait 0.5");
+        Near(closed + new Vector3(0, 0, 0.3f), Of("Drawer").localPosition);
+        Run("click Drawer", "wait 0.5");
+        Near(closed, Of("Drawer").localPosition);
+    }
 }
