@@ -53,13 +53,10 @@ public static class Host
         Make("EntrancePuzzle").AddComponent<EntrancePuzzle>().MainDoorKey = key;
         Make("Stage3").AddComponent<Stage3Script>();
 
-        Box(Examinable("MainDoor", new Vector3(0, 1, 5)), new Vector3(2, 2, 0.2f));
-        GameObject.Find("MainDoor").AddComponent<Animator>();
+        Box(Examinable("MainDoor", new Vector3(0, 1, 5)), new Vector3(2, 2, 0.2f)).gameObject.AddComponent<Animator>();
         Box(Make("Puzzle1Transition", new Vector3(3, 1, 0)), new Vector3(0.2f, 2, 2));
-        Box(Make("BedroomTrigger", new Vector3(-4, 1, 0)), new Vector3(1, 2, 2)).isTrigger = true;
-        Box(Make("WindowTrigger", new Vector3(0, 1, -4)), new Vector3(2, 2, 1)).isTrigger = true;
-        GameObject.Find("BedroomTrigger").AddComponent<RoomTrigger>();
-        GameObject.Find("WindowTrigger").AddComponent<RoomTrigger>();
+        Box(Make("BedroomTrigger", new Vector3(-4, 1, 0)), new Vector3(1, 2, 2), true).gameObject.AddComponent<RoomTrigger>();
+        Box(Make("WindowTrigger", new Vector3(0, 1, -4)), new Vector3(2, 2, 1), true).gameObject.AddComponent<RoomTrigger>();
 
         // The examinable objects stand in a row behind the door, away from the paths to the rest.
         for (int i = 0; i < Examinables.Length; i++)
@@ -177,10 +174,11 @@ public static class Host
         return made;
     }
 
-    static BoxCollider Box(GameObject owner, Vector3 size)
+    static BoxCollider Box(GameObject owner, Vector3 size, bool isTrigger = false)
     {
         BoxCollider box = owner.AddComponent<BoxCollider>();
         box.size = size;
+        box.isTrigger = isTrigger;
         return box;
     }
 
