@@ -186,7 +186,7 @@ public class ObjectDialogueScript : MonoBehaviour
                     {
                         EntrancePuzzle.instance.MainDoorKey.SetActive(true);
                         EntrancePuzzle.instance.MainDoorKey.transform.position = transform.position + Vector3.up * 0.07f;
-                        LeanTween.moveLocalX(gameObject, 0, 0.4f);
+                        LeanTween.moveLocalX(gameObject, InitialPosition.x + 0.5f, 0.4f);
                     }
 
                     switch (number)
