@@ -55,7 +55,7 @@ public class PlayerScript : MonoBehaviour
             // Converts radians to degrees, and 90 minus that turns the math angle into a yaw
             // measured from forward. For example, input (0,1) gives 90 and a yaw of 0, while input
             // (1,0) gives a yaw of 90.
-            Angle *= 57.29578f;
+            Angle *= Mathf.Rad2Deg;
             Angle = 90 - Angle;
 
             Vector3 Direction = (transform.forward * KeyboardInput.y + transform.right * KeyboardInput.x).normalized;

@@ -93,6 +93,8 @@ public record struct Quaternion(float x, float y, float z, float w)
 
 public static class Mathf
 {
+    public const float Rad2Deg = 57.29578f;
+
     public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 }
 
